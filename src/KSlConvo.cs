@@ -42,8 +42,6 @@ namespace KSlConvoBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // ProgramLogin returns 0 when it catches a communication error or timeout itself, so a
-            // failed reconnect passes this check and the retry that follows fails on its own.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -52,12 +50,14 @@ namespace KSlConvoBD
 
         /// <summary>
         /// Must run before any other call, since every method uses com. The values are kept so
-        /// InicializaServer can build a new channel later.
+        /// InicializaServer can build a new channel later. The previous channel is aborted.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = (new KactusDiscovery.ServiceWrapper<IKSlConvoWCF>(valueA, valueB)).Channel;
         }
 
@@ -220,8 +220,8 @@ namespace KSlConvoBD
                 return respuesta;
             }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) { p_data_out = 0; p_txtError = ce.Message;  return 0; }
-            catch (TimeoutException te) { p_data_out = 0; p_txtError = te.Message; return 0; }
+            catch (CommunicationException ce) { p_data_out = 0; p_txtError = ce.Message;  return 1; }
+            catch (TimeoutException te) { p_data_out = 0; p_txtError = te.Message; return 1; }
             catch (Exception ex) { throw new COMException(ex.Message); }
         }
 
