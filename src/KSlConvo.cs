@@ -84,7 +84,7 @@ namespace KSlConvoBD
                 return respuesta;
             }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 // Reconnect before retrying, because a faulted session channel cannot be reused.
                 InicializaServer();
                 object respuesta = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -92,7 +92,7 @@ namespace KSlConvoBD
                     return DBNull.Value;
                 return respuesta;
             }
-            catch (TimeoutException te) {
+            catch (TimeoutException) {
                 InicializaServer();
                 object respuesta = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (respuesta == null)
@@ -123,12 +123,12 @@ namespace KSlConvoBD
                 return resp;
             }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 InicializaServer();
                 object resp = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrayValues, ref OwnerData);
                 Params = "";
                 return resp; }
-            catch (TimeoutException te) {
+            catch (TimeoutException) {
                 InicializaServer();
                 object resp = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrayValues, ref OwnerData);
                 Params = "";
@@ -145,7 +145,7 @@ namespace KSlConvoBD
             object[] arrayData = !(Data is DBNull) ? (object[])Data : new object[] { "" };
             try { return com.AS_DataRequest(ProviderName, arrayData); }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, arrayData);
             }
@@ -157,7 +157,7 @@ namespace KSlConvoBD
         {
             try { return com.AS_GetProviderNames(); }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 InicializaServer();
                 return com.AS_GetProviderNames();
             }
@@ -169,7 +169,7 @@ namespace KSlConvoBD
         {
             try { return com.AS_GetParams(ProviderName,ref OwnerData); }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
@@ -181,7 +181,7 @@ namespace KSlConvoBD
         {
             try { return com.AS_RowRequest(ProviderName, Row, RequestType ,ref OwnerData); }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
@@ -325,7 +325,7 @@ namespace KSlConvoBD
                 return respuesta;
             }
             catch (FaultException fe) { throw new COMException(fe.Message); }
-            catch (CommunicationException ce) {
+            catch (CommunicationException) {
                 InicializaServer();
                 // The cast is repeated because the variable from the try block is not in scope in
                 // the catch.
@@ -335,7 +335,7 @@ namespace KSlConvoBD
                 pDataOUT = dataout;
                 return respuesta;
             }
-            catch (TimeoutException te) {
+            catch (TimeoutException) {
                 InicializaServer();
                 object[] datain = (object[])pDataIN;
                 object[] dataout;
