@@ -286,10 +286,7 @@ namespace KSlConvoBD
             try
             {
                 object[] datain = (object[])pDataIN;
-                
-                int dataout = com.GenerarRMT(datain);
-
-                return dataout;
+                return com.GenerarRMT(datain);
             }
             catch (FaultException fe) { throw new COMException(fe.Message); }
             catch (CommunicationException ce) { throw new COMException(ce.GetType().FullName + "  " + Message); }
